@@ -1,0 +1,64 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.Versioning;
+using Microsoft.FSharp.Core;
+using FSharp.Data.Runtime;
+using FSharp.Data.Runtime.BaseTypes;
+
+namespace TorvaRia.Parsing
+{
+    [Serializable]
+    [CompilationMapping(SourceConstructFlags.ObjectType)]
+    public class DocumentLabelParser
+    {
+        /// <summary>
+        /// Builds a request that creates a label with the given name inside a label group.
+        /// </summary>
+        public static string Request(string name, int labelGroupId)
+        {
+            IJsonDocument root = (IJsonDocument)JsonRuntime.CreateRecord(
+                new Tuple<string, object>[1]
+                {
+                    Tuple.Create<string, object>("name", name)
+                },
+                "");
+            // The label group id is sent as a string, so 3 becomes "3".
+            string labelGroupIdText = labelGroupId.ToString();
+            IJsonDocument labelGroupData = (IJsonDocument)JsonRuntime.CreateRecord(
+                new Tuple<string, object>[2]
+                {
+                    Tuple.Create<string, object>("id", labelGroupIdText),
+                    Tuple.Create<string, object>("type", "label-groups")
+                },
+                "");
+            IJsonDocument labelGroup = (IJsonDocument)JsonRuntime.CreateRecord(
+                new Tuple<string, object>[1]
+                {
+                    Tuple.Create<string, object>("data", labelGroupData)
+                },
+                "");
+            // The label-group relationship links the new label to its group.
+            IJsonDocument relationships = (IJsonDocument)JsonRuntime.CreateRecord(
+                new Tuple<string, object>[1]
+                {
+                    Tuple.Create<string, object>("label-group", labelGroup)
+                },
+                "");
+            // Type is listed first here; key order only affects the text layout of the JSON.
+            IJsonDocument data = (IJsonDocument)JsonRuntime.CreateRecord(
+                new Tuple<string, object>[3]
+                {
+                    Tuple.Create<string, object>("type", "document-labels"),
+                    Tuple.Create<string, object>("attributes", root),
+                    Tuple.Create<string, object>("relationships", relationships)
+                },
+                "");
+            return ((IJsonDocument)JsonRuntime.CreateRecord(
+                new Tuple<string, object>[1]
+                {
+                    Tuple.Create<string, object>("data", data)
+                },
+                "")).JsonValue.ToString();
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.Versioning;
+using Microsoft.FSharp.Core;
+using FSharp.Data.Runtime;
+using FSharp.Data.Runtime.BaseTypes;
+
+namespace TorvaRia.Parsing
+{
+    [Serializable]
+    [CompilationMapping(SourceConstructFlags.ObjectType)]
+    public class IfcFileParser
+    {
+        /// <summary>
+        /// The id combines both numbers with a hyphen, so building 12 and document 34 give "12-34";
+        /// there are no attributes or relationships.
+        /// </summary>
+        public static string Request(int buildingId, int documentId)
+        {
+            IJsonDocument root = (IJsonDocument)JsonRuntime.CreateRecord(
+                new Tuple<string, object>[2]
+                {
+                    Tuple.Create<string, object>("id", $"{buildingId}-{documentId}"),
+                    Tuple.Create<string, object>("type", "ifc-files")
+                },
+                "");
+            return ((IJsonDocument)JsonRuntime.CreateRecord(
+                new Tuple<string, object>[1]
+                {
+                    Tuple.Create<string, object>("data", root)
+                },
+                "")).JsonValue.ToString();
+        }
+    }
+}

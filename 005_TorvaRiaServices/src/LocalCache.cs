@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using SimpleJson;
+using SimpleJson = RestSharp;
 using System.IO;
 
 namespace TorvaRia.Services

@@ -1,6 +1,7 @@
 using TorvaRia.Domain;
 using TorvaRia.Parsing;
 using System;
+using RestSharp;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

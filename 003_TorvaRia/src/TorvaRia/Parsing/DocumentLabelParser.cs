@@ -2,6 +2,8 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.Versioning;
 using Microsoft.FSharp.Core;
+using System.IO;
+using TorvaRia.Domain;
 using FSharp.Data.Runtime;
 using FSharp.Data.Runtime.BaseTypes;
 
@@ -59,6 +61,26 @@ namespace TorvaRia.Parsing
                     Tuple.Create<string, object>("data", data)
                 },
                 "")).JsonValue.ToString();
+        }
+
+        /// <summary>
+        /// Reads a label from data: its id and attributes.name.
+        /// </summary>
+        public static Label Response(string json)
+        {
+            IJsonDocument data = JsonRuntime.GetPropertyPacked(JsonDocument.Create(new StringReader(json)), "data");
+            JsonValueOptionAndPath property = JsonRuntime.TryGetPropertyUnpackedWithPath(data, "id");
+            int id = JsonRuntime.GetNonOptionalValue<int>(
+                property.Path,
+                JsonRuntime.ConvertInteger("", property.JsonOpt),
+                property.JsonOpt);
+            property = JsonRuntime.TryGetPropertyUnpackedWithPath(JsonRuntime.GetPropertyPacked(data, "attributes"), "name");
+            return new Label(
+                id,
+                JsonRuntime.GetNonOptionalValue<string>(
+                    property.Path,
+                    JsonRuntime.ConvertString("", property.JsonOpt),
+                    property.JsonOpt));
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using System.Runtime.Versioning;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
+using System.IO;
 using FSharp.Data.Runtime;
 using FSharp.Data.Runtime.BaseTypes;
 using TorvaRia.Domain;
@@ -113,6 +114,30 @@ namespace TorvaRia.Parsing
                     Tuple.Create<string, object>("data", data)
                 },
                 "")).JsonValue.ToString();
+        }
+
+        /// <summary>
+        /// Reads every document of the top-level data array.
+        /// </summary>
+        public static Document[] ParseAll(string json)
+        {
+            IJsonDocument root = JsonDocument.Create(new StringReader(json));
+            return JsonRuntime.ConvertArray(
+                JsonRuntime.GetPropertyPacked(root, "data"),
+                new Func<IJsonDocument, Document>(new DocumentLabelConverter.DocumentReader().Invoke));
+        }
+
+        /// <summary>
+        /// Reads the id of the created document from data.id; ids come as strings, so "11" gives 11.
+        /// </summary>
+        public static int Response(string json)
+        {
+            IJsonDocument root = JsonDocument.Create(new StringReader(json));
+            JsonValueOptionAndPath property = JsonRuntime.TryGetPropertyUnpackedWithPath(JsonRuntime.GetPropertyPacked(root, "data"), "id");
+            return JsonRuntime.GetNonOptionalValue<int>(
+                property.Path,
+                JsonRuntime.ConvertInteger("", property.JsonOpt),
+                property.JsonOpt);
         }
     }
 }

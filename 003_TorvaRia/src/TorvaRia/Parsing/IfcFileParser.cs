@@ -2,6 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.Versioning;
 using Microsoft.FSharp.Core;
+using System.IO;
 using FSharp.Data.Runtime;
 using FSharp.Data.Runtime.BaseTypes;
 
@@ -30,6 +31,20 @@ namespace TorvaRia.Parsing
                     Tuple.Create<string, object>("data", root)
                 },
                 "")).JsonValue.ToString();
+        }
+
+        /// <summary>
+        /// Reads the layer that the service gives the new IFC file, from data.attributes.layer.
+        /// </summary>
+        public static string Response(string json)
+        {
+            IJsonDocument root = JsonDocument.Create(new StringReader(json));
+            JsonValueOptionAndPath property = JsonRuntime.TryGetPropertyUnpackedWithPath(
+                JsonRuntime.GetPropertyPacked(JsonRuntime.GetPropertyPacked(root, "data"), "attributes"), "layer");
+            return JsonRuntime.GetNonOptionalValue<string>(
+                property.Path,
+                JsonRuntime.ConvertString("", property.JsonOpt),
+                property.JsonOpt);
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Runtime.Versioning;
 using Microsoft.FSharp.Core;
+using System.IO;
 using FSharp.Data.Runtime;
 using FSharp.Data.Runtime.BaseTypes;
 
@@ -81,6 +82,19 @@ namespace TorvaRia.Parsing
                     Tuple.Create<string, object>("data", data)
                 },
                 "")).JsonValue.ToString();
+        }
+
+        /// <summary>
+        /// Reads the id of the created revision from data.id; ids come as strings, so "11" gives 11.
+        /// </summary>
+        public static int Response(string json)
+        {
+            IJsonDocument root = JsonDocument.Create(new StringReader(json));
+            JsonValueOptionAndPath property = JsonRuntime.TryGetPropertyUnpackedWithPath(JsonRuntime.GetPropertyPacked(root, "data"), "id");
+            return JsonRuntime.GetNonOptionalValue<int>(
+                property.Path,
+                JsonRuntime.ConvertInteger("", property.JsonOpt),
+                property.JsonOpt);
         }
     }
 }

@@ -1,0 +1,27 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using Microsoft.FSharp.Core;
+using FSharp.Data.Runtime;
+using FSharp.Data.Runtime.BaseTypes;
+using TorvaRia.Domain;
+using JsonConverters;
+
+namespace TorvaRia.Parsing
+{
+    [Serializable]
+    [CompilationMapping(SourceConstructFlags.ObjectType)]
+    public class ProjectParser
+    {
+        /// <summary>
+        /// Reads every project link of the top-level data array.
+        /// </summary>
+        public static Project[] ParseAll(string json)
+        {
+            IJsonDocument root = JsonDocument.Create(new StringReader(json));
+            return JsonRuntime.ConvertArray(
+                JsonRuntime.GetPropertyPacked(root, "data"),
+                new Func<IJsonDocument, Project>(new DocumentLabelConverter.ProjectReader().Invoke));
+        }
+    }
+}

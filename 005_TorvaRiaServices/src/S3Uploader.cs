@@ -46,8 +46,10 @@ namespace TorvaRia.Services
             }
 
             // The response is requested only to complete the PUT; an error status makes
-            // GetResponse throw.
+            // GetResponse throw. Closing it hands the connection back, or after two uploads every
+            // further request to that host waits for a free one.
             var response = request.GetResponse();
+            response.Close();
         }
     }
 }

@@ -42,12 +42,14 @@ namespace TorvaRia.UI.Login
         }
 
         /// <summary>
-        /// Loading is never set here, so the loader and CanLogin stay in their idle state during
-        /// login.
+        /// Loading is set for the length of the login call, so the loader shows and CanLogin
+        /// refuses a second click meanwhile.
         /// </summary>
         private async void View_Login(string password)
         {
+            Loading = true;
             var token = await _client.Login(Username, password);
+            Loading = false;
             // A null token means failure; the error text only shows while not loading.
             Error = token == null;
 

@@ -114,6 +114,7 @@ namespace TorvaRia.UI.ViewPlans
             {
                 return new ViewPlanRowViewModel(x.ViewPlan);
             }).ToList();
+            this.Upload.ViewPlans = SelectedViewPlans.Select(x => x.ViewPlan).ToList();
             this.Notify(() => this.SelectedViewPlans);
             this.Notify(() => this.ViewPlanSetCreateForeground);
             this.Notify(() => this.ViewPlanSetDeleteForeground);
@@ -176,8 +177,7 @@ namespace TorvaRia.UI.ViewPlans
             // Each change replaces the whole list instead of editing it, so bindings see a new
             // reference after Notify.
             SelectedViewPlans = SelectedViewPlans.Where(x => x.ViewPlan != obj).ToList();
-            // The upload control receives a fresh copy of the selection after every change; set
-            // changes do not pass it on.
+            // The upload control receives a fresh copy of the selection after every change.
             this.Upload.ViewPlans = SelectedViewPlans.Select(x => x.ViewPlan).ToList();
             this.Notify(() => this.SelectedViewPlans);
             this.Notify(() => this.ViewPlanSetCreateForeground);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using TorvaRia.Domain;
 using TorvaRia.Services;
@@ -12,9 +13,15 @@ namespace TorvaRia.Tests
         static readonly string CachePath = Path.Combine(Path.GetTempPath(), "galrira.json");
 
         [Fact]
-        public void SavedSignInAndProjectLoadBack()
+        public void SavedSignInProjectAndPlanViewSetsLoadBack()
         {
-            LocalCache.Save(new LocalCacheInfo { Token = "t0k", Username = "anna", Project = new Project(7, "Harbour", "uri-7") });
+            LocalCache.Save(new LocalCacheInfo
+            {
+                Token = "t0k",
+                Username = "anna",
+                Project = new Project(7, "Harbour", "uri-7"),
+                ViewPlanSets = new List<ViewPlanSet> { new ViewPlanSet { Name = "Floors", ViewPlanIds = new List<int> { 101, 106 } } }
+            });
 
             var info = LocalCache.Load();
 
@@ -22,7 +29,9 @@ namespace TorvaRia.Tests
             Assert.Equal("anna", info.Username);
             Assert.Equal(7, info.Project.Id);
             Assert.Equal("Harbour", info.Project.Name);
-            Assert.Empty(info.ViewPlanSets);
+            var set = Assert.Single(info.ViewPlanSets);
+            Assert.Equal("Floors", set.Name);
+            Assert.Equal(new[] { 101, 106 }, set.ViewPlanIds);
         }
 
         [Fact]

@@ -86,6 +86,16 @@ namespace TorvaRia.Tests
         }
 
         [Fact]
+        public async Task AllDocumentsIsEmptyUntilTheFirstUpload()
+        {
+            Assert.Empty(await _service.Client().GetAllDocuments());
+
+            await Upload(File("First.ifc", "model"), 4);
+
+            Assert.Equal(new[] { "First.ifc" }, (await _service.Client().GetAllDocuments()).Select(x => x.Filename));
+        }
+
+        [Fact]
         public async Task LabelOptionsDecideWhichLabelsADocumentGets()
         {
             var project = _service.Server.Projects[7];

@@ -66,7 +66,7 @@ namespace Autodesk.Revit.DB
         /// <summary>
         /// The view type as Revit writes it into the names of exported images.
         /// </summary>
-        public virtual string ViewTypeName => "View";
+        internal virtual string ViewTypeName => "View";
 
         public View(int id, string name) : base(id, name)
         {
@@ -78,7 +78,7 @@ namespace Autodesk.Revit.DB
     /// </summary>
     public class ViewPlan : View
     {
-        public override string ViewTypeName => "Floor Plan";
+        internal override string ViewTypeName => "Floor Plan";
 
         public ViewPlan(int id, string name, string level) : base(id, name)
         {

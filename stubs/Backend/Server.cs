@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
-using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -73,16 +72,25 @@ namespace TorvaRia.Backend
         public void Start()
         {
             _listener.Start();
-            new Thread(() =>
+            _listener.BeginGetContext(OnRequest, null);
+        }
+
+        /// <summary>
+        /// Requests are taken one at a time: the next is awaited once this one is answered. A
+        /// dropped connection ends only its own request; closing the listener ends the chain.
+        /// </summary>
+        void OnRequest(IAsyncResult result)
+        {
+            try
             {
-                while (_listener.IsListening)
-                {
-                    HttpListenerContext context;
-                    try { context = _listener.GetContext(); }
-                    catch (Exception) { return; }
-                    Handle(context);
-                }
-            }) { IsBackground = true }.Start();
+                Handle(_listener.EndGetContext(result));
+            }
+            catch (Exception)
+            {
+            }
+
+            if (_listener.IsListening)
+                _listener.BeginGetContext(OnRequest, null);
         }
 
         public void Dispose()

@@ -29,22 +29,22 @@ namespace TorvaRia.Tests
             _service.Dispose();
         }
 
-        Task ExportIfc(int? buildingId)
+        async Task ExportIfc(int? buildingId)
         {
-            var client = _service.Client();
-            var folder = client.GetAllFolders().Result.Single(x => x.Name == "Models");
+            var client = await _service.Client();
+            var folder = (await client.GetAllFolders()).Single(x => x.Name == "Models");
             var done = new TaskCompletionSource<bool>();
             new IfcWorker(_revit, client, folder, t => { }, p => { }, buildingId).Run(() => done.SetResult(true));
-            return WebService.Finished(done);
+            await WebService.Finished(done);
         }
 
-        Task UploadPlan(ViewPlanInfo plan)
+        async Task UploadPlan(ViewPlanInfo plan)
         {
-            var client = _service.Client();
-            var folder = client.GetAllFolders().Result.Single(x => x.Name == "Plans");
+            var client = await _service.Client();
+            var folder = (await client.GetAllFolders()).Single(x => x.Name == "Plans");
             var done = new TaskCompletionSource<bool>();
             new ViewPlanWorker(plan, _revit, client, folder, t => { }, p => { }, LabelOption.ImportAndCreate, LabelOption.ImportAndCreate).Run(() => done.SetResult(true));
-            return WebService.Finished(done);
+            await WebService.Finished(done);
         }
 
         [Fact]

@@ -18,13 +18,13 @@ namespace TorvaRia.Tests
             Directory.Delete(_dir, true);
         }
 
-        Task<int> Upload(string file, int folderId, string floor = null, string type = null, LabelOption option = LabelOption.DoNothing)
+        async Task<int> Upload(string file, int folderId, string floor = null, string type = null, LabelOption option = LabelOption.DoNothing)
         {
-            var client = _service.Client();
-            var folder = client.GetAllFolders().Result.Single(x => x.Id == folderId);
+            var client = await _service.Client();
+            var folder = (await client.GetAllFolders()).Single(x => x.Id == folderId);
             var done = new TaskCompletionSource<int>();
             new UploadDocumentWorker(file, client, folder, t => { }, p => { }, floor, type, option, option).Run(id => done.SetResult(id));
-            return WebService.Finished(done);
+            return await WebService.Finished(done);
         }
 
         string File(string name, string text)
@@ -57,7 +57,7 @@ namespace TorvaRia.Tests
         [Fact]
         public async Task FoldersAreLinkedToTheirParents()
         {
-            var folders = await _service.Client().GetAllFolders();
+            var folders = await (await _service.Client()).GetAllFolders();
 
             Assert.Equal("/", folders.Single(x => x.Name == "Root").Description);
             Assert.Equal("/Models/", folders.Single(x => x.Name == "Models").Description);
@@ -88,11 +88,11 @@ namespace TorvaRia.Tests
         [Fact]
         public async Task AllDocumentsIsEmptyUntilTheFirstUpload()
         {
-            Assert.Empty(await _service.Client().GetAllDocuments());
+            Assert.Empty(await (await _service.Client()).GetAllDocuments());
 
             await Upload(File("First.ifc", "model"), 4);
 
-            Assert.Equal(new[] { "First.ifc" }, (await _service.Client().GetAllDocuments()).Select(x => x.Filename));
+            Assert.Equal(new[] { "First.ifc" }, (await (await _service.Client()).GetAllDocuments()).Select(x => x.Filename));
         }
 
         [Fact]

@@ -26,14 +26,14 @@ namespace TorvaRia.Tests
             probe.Stop();
 
             var baseUri = $"http://127.0.0.1:{port}";
-            Server = new Server(baseUri + "/", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "seed.json"));
+            Server = new Server(baseUri + "/", Path.Combine(Path.GetDirectoryName(typeof(WebService).Assembly.Location), "seed.json"));
             Server.Start();
             Config.Settings["baseURI"].Value = baseUri;
         }
 
-        public ProjectMWClient Client(int projectId = 7)
+        public async Task<ProjectMWClient> Client(int projectId = 7)
         {
-            var token = new LoginClient().Login(User, Password).Result;
+            var token = await new LoginClient().Login(User, Password);
             return new ProjectMWClient(token, new Domain.Project(projectId, Server.Projects[projectId].Name, Server.Projects[projectId].Uri));
         }
 
@@ -44,7 +44,7 @@ namespace TorvaRia.Tests
         {
             if (await Task.WhenAny(done.Task, Task.Delay(TimeSpan.FromSeconds(10))) != done.Task)
                 throw new TimeoutException("the worker did not finish");
-            return done.Task.Result;
+            return await done.Task;
         }
 
         public void Dispose()

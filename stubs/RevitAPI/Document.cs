@@ -78,7 +78,7 @@ namespace Autodesk.Revit.DB
     {
         private readonly Document _document;
 
-        public string Name { get; private set; }
+        internal string Name { get; private set; }
 
         public Transaction(Document document)
         {

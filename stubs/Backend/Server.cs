@@ -280,13 +280,15 @@ namespace TorvaRia.Backend
         }
 
         /// <summary>
-        /// The id is "building-document"; the layer is made from the document's file name.
+        /// The id is "building-document" or "building-revision"; the layer is made from the
+        /// document's file name.
         /// </summary>
         JObject CreateIfcFile(Project project, JObject data)
         {
             var ids = ((string)data["id"]).Split('-');
             var building = project.Buildings.FirstOrDefault(x => x.Id.ToString() == ids[0]);
-            var document = project.Documents.FirstOrDefault(x => x.Id.ToString() == ids.Last());
+            var document = project.Documents.FirstOrDefault(x => x.Id.ToString() == ids.Last())
+                ?? project.Revisions.FirstOrDefault(x => x.Id.ToString() == ids.Last())?.Document;
             if (ids.Length != 2 || building == null || document == null)
                 throw new Reject(422, "unknown building or document: " + data["id"]);
             var file = new IfcFile { Building = building.Id, Document = document.Id, Layer = $"{Path.GetFileNameWithoutExtension(document.Filename)}-{document.Id}" };

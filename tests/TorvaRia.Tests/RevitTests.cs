@@ -80,14 +80,19 @@ namespace TorvaRia.Tests
         public async Task IfcUploadForABuildingSchedulesAConverterJob()
         {
             await ExportIfc(2);
+            await ExportIfc(2);
 
             var project = _service.Server.Projects[7];
-            var file = project.IfcFiles.Single();
-            Assert.Equal(2, file.Building);
-            Assert.Equal(project.Documents.Single().Id, file.Document);
-            var job = project.ConverterJobs.Single();
-            Assert.Equal(2, job.Building);
-            Assert.Equal(file.Layer, job.Layer);
+            Assert.Single(project.Revisions);
+            Assert.Equal(2, project.IfcFiles.Count);
+            Assert.Equal(2, project.ConverterJobs.Count);
+            foreach (var (file, job) in project.IfcFiles.Zip(project.ConverterJobs, (f, j) => (f, j)))
+            {
+                Assert.Equal(2, file.Building);
+                Assert.Equal(project.Documents.Single().Id, file.Document);
+                Assert.Equal(2, job.Building);
+                Assert.Equal(file.Layer, job.Layer);
+            }
         }
 
         [Fact]

@@ -53,6 +53,8 @@ namespace TorvaRia.UI.App
         {
             Show(new LoginViewModel(new LoginClient(), (token, username) =>
             {
+                // Loaded afresh, so that what another screen saved since is kept.
+                _cache = LocalCache.Load();
                 _cache.Token = token;
                 _cache.Username = username;
                 _cache = LocalCache.Save(_cache);
@@ -64,6 +66,7 @@ namespace TorvaRia.UI.App
         {
             Show(new ProjectsViewModel(new MGWClient(_cache.Token), _cache.Username, project =>
             {
+                _cache = LocalCache.Load();
                 _cache.Project = project;
                 _cache = LocalCache.Save(_cache);
                 OpenProject(project);

@@ -104,7 +104,7 @@ namespace TorvaRia.Revit
             var imageOptions = new ImageExportOptions()
             {
                 ZoomType = ZoomFitType.Zoom,
-                FilePath = Path.Combine(Path.GetTempPath(), "viewplans", Path.GetFileName(Path.GetTempFileName())),
+                FilePath = Path.Combine(Path.GetTempPath(), "viewplans", Path.GetRandomFileName()),
                 ShadowViewsFileType = ImageFileType.PNG,
                 HLRandWFViewsFileType = ImageFileType.PNG,
                 ImageResolution = ImageResolution.DPI_600,

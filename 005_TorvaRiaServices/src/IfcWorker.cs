@@ -31,8 +31,9 @@ namespace TorvaRia.Services
         }
 
         /// <summary>
-        /// async void, so exceptions from export or upload are not observable by the caller;
-        /// completion is signalled only through onDone.
+        /// async void, so an exception from the export is not observable by the caller; a failed
+        /// upload or converter request ends with its message as progress text. Completion, either
+        /// way, is signalled only through onDone.
         /// </summary>
         public async void Run(Action onDone)
         {
@@ -48,20 +49,27 @@ namespace TorvaRia.Services
             {
                 DeleteTempFile();
                 
-                // Without a building, the document is uploaded but no IFC file or converter job is
-                // created.
-                if (_buildingId.HasValue)
+                try
                 {
-                    _onProgressText("Scheduling converter job...");
-                    // The layer string returned by the IFC-file request is the input the converter
-                    // job needs, so these two calls must stay in this order.
-                    var layer = await _client.CreateIfcFile(_buildingId.Value, id);
-                    await _client.ScheduleConverterJob(_buildingId.Value, layer);
-                }
+                    // Without a building, the document is uploaded but no IFC file or converter
+                    // job is created.
+                    if (_buildingId.HasValue)
+                    {
+                        _onProgressText("Scheduling converter job...");
+                        // The layer string returned by the IFC-file request is the input the
+                        // converter job needs, so these two calls must stay in this order.
+                        var layer = await _client.CreateIfcFile(_buildingId.Value, id);
+                        await _client.ScheduleConverterJob(_buildingId.Value, layer);
+                    }
 
-                _onProgressText("Done!");
+                    _onProgressText("Done!");
+                }
+                catch (Exception ex)
+                {
+                    _onProgressText($"Converter job failed: {ex.Message}");
+                }
                 onDone();
-            });
+            }, onDone);
         }
 
         void DeleteTempFile()

@@ -60,23 +60,34 @@ namespace TorvaRia.Services
         /// <summary>
         /// Steps run in sequence: the document list and ticket come first, then the upload to the
         /// presigned URL, then labels, which must be collected before CreateDocument uses them.
+        /// A failed step ends the run with its message as progress text and onFailed in place of
+        /// onDone.
         /// </summary>
-        public async void Run(Action<int> onDone)
+        public async void Run(Action<int> onDone, Action onFailed)
         {
-            _onProgressText("Getting existing documents...");
-            await GetExistingDocuments();
+            try
+            {
+                _onProgressText("Getting existing documents...");
+                await GetExistingDocuments();
 
-            _onProgressText("Getting upload ticket...");
-            await GetUploadTicket();
+                _onProgressText("Getting upload ticket...");
+                await GetUploadTicket();
 
-            _onProgressText("Uploading to S3...");
-            await UploadToS3();
+                _onProgressText("Uploading to S3...");
+                await UploadToS3();
 
-            _onProgressText("Setting up labels...");
-            await SetupLabels();
+                _onProgressText("Setting up labels...");
+                await SetupLabels();
 
-            _onProgressText("Creating document...");
-            await CreateDocumentOrRevision();
+                _onProgressText("Creating document...");
+                await CreateDocumentOrRevision();
+            }
+            catch (Exception ex)
+            {
+                _onProgressText($"Upload failed: {ex.Message}");
+                onFailed();
+                return;
+            }
 
             _onProgressText("Done!");
 

@@ -78,7 +78,7 @@ namespace TorvaRia.Services
 
                 _onProgressText("Done!");
                 onDone();
-            });
+            }, onDone);
         }
 
         public async Task<bool> ExportViewPlan()
@@ -91,7 +91,7 @@ namespace TorvaRia.Services
         public void TransformToPdf()
         {
             // Transform PNG to PDF
-            var document = new PdfDocument();
+            using var document = new PdfDocument();
             var page = document.AddPage();
             
             var dirInfo = new DirectoryInfo(Path.GetDirectoryName(_imagePath));
@@ -102,13 +102,13 @@ namespace TorvaRia.Services
             var id = Path.GetFileName(_imagePath).Split('-').First().Split('.').First();
 
             var exportedFile = files.Where(x => Path.GetFileNameWithoutExtension(x.FullName).StartsWith(id)).First();
-            var image = XImage.FromFile(exportedFile.FullName);
+            using var image = XImage.FromFile(exportedFile.FullName);
             // The page is sized to the image's pixel dimensions, so one pixel maps to one PDF
             // unit.
             page.Height = image.PixelHeight;
             page.Width = image.PixelWidth;
             
-            var graphics = XGraphics.FromPdfPage(page);
+            using var graphics = XGraphics.FromPdfPage(page);
 
             graphics.DrawImage(image, 0, 0, image.PixelWidth, image.PixelHeight);
             _pdfPath = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(exportedFile.FullName) + ".pdf");

@@ -96,6 +96,22 @@ namespace TorvaRia.Tests
         }
 
         [Fact]
+        public async Task IfcUploadThatCannotReachTheServiceEndsWithItsError()
+        {
+            var client = await _service.Client();
+            var folder = (await client.GetAllFolders()).Single(x => x.Name == "Models");
+            _service.Dispose();
+            string text = null;
+            var done = new TaskCompletionSource<bool>();
+
+            new IfcWorker(_revit, client, folder, t => text = t, p => { }, 2).Run(() => done.SetResult(true));
+            await WebService.Finished(done);
+
+            Assert.StartsWith("Upload failed: ", text);
+            Assert.Empty(_service.Server.Projects[7].Documents);
+        }
+
+        [Fact]
         public async Task PlanUploadIsAPdfNamedAfterTheViewWithLevelAndTypeLabels()
         {
             await UploadPlan(_revit.GetAllViewPlans().First());

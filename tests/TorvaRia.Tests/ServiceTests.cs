@@ -23,7 +23,7 @@ namespace TorvaRia.Tests
             var client = await _service.Client();
             var folder = (await client.GetAllFolders()).Single(x => x.Id == folderId);
             var done = new TaskCompletionSource<int>();
-            new UploadDocumentWorker(file, client, folder, t => { }, p => { }, floor, type, option, option).Run(id => done.SetResult(id));
+            new UploadDocumentWorker(file, client, folder, t => { }, p => { }, floor, type, option, option).Run(id => done.SetResult(id), () => done.SetCanceled());
             return await WebService.Finished(done);
         }
 

@@ -40,10 +40,10 @@ namespace TorvaRia.UI.ViewPlans
             // With nothing selected the click does nothing; otherwise the chain starts at the
             // first plan.
             if (ViewPlans.Any())
-                DoUpload(ViewPlans.First());
+                DoUpload(ViewPlans.First(), ViewPlans);
         }
 
-        private void DoUpload(ViewPlanInfo viewPlan)
+        private void DoUpload(ViewPlanInfo viewPlan, IList<ViewPlanInfo> plans)
         {
             ProgressBarVisibility = Visibility.Visible;
             this.Notify(() => ProgressBarVisibility);
@@ -64,18 +64,18 @@ namespace TorvaRia.UI.ViewPlans
                     this.Notify(() => Progress);
                 });
             }, TypeLabelOption, LevelLabelOption);
-            // The completion callback moves on to the next plan by list position, so replacing
-            // ViewPlans during an upload changes what follows.
+            // The completion callback moves on to the next plan by its position in the list the
+            // upload started with, so a selection change during the upload leaves the chain as is.
             worker.Run(() =>
             {
                 Progress = 0;
                 this.Notify(() => Progress);
                 // Compared by reference: with plans A, B, C, finishing A starts B, finishing C
                 // hides the bar.
-                if (viewPlan != ViewPlans.Last())
+                if (viewPlan != plans.Last())
                 {
-                    var nextPlan = ViewPlans[ViewPlans.IndexOf(viewPlan) + 1];
-                    DoUpload(nextPlan);
+                    var nextPlan = plans[plans.IndexOf(viewPlan) + 1];
+                    DoUpload(nextPlan, plans);
                 }
                 else
                 {

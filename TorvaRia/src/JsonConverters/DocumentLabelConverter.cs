@@ -23,7 +23,7 @@ namespace JsonConverters
         internal static IJsonDocument ToDocumentLabel(int x)
         {
             string text = x.ToString();
-            return (IJsonDocument)JsonRuntime.CreateRecord(
+            return JsonRuntime.CreateRecord(
                 new Tuple<string, object>[2]
                 {
                     Tuple.Create<string, object>("id", text),

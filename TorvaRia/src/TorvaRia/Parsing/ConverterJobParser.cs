@@ -18,7 +18,7 @@ namespace TorvaRia.Parsing
         public static string Request(string layer, int buildingId)
         {
             // The layer string is passed as it is, and a null layer is not checked here.
-            IJsonDocument attributes = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument attributes = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[1]
                 {
                     Tuple.Create<string, object>("floorplan-layer", layer)
@@ -26,14 +26,14 @@ namespace TorvaRia.Parsing
                 "");
             // The building id goes out as a string, so 5 becomes "5".
             string buildingIdText = buildingId.ToString();
-            IJsonDocument buildingData = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument buildingData = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[2]
                 {
                     Tuple.Create<string, object>("id", buildingIdText),
                     Tuple.Create<string, object>("type", "buildings")
                 },
                 "");
-            IJsonDocument building = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument building = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[1]
                 {
                     Tuple.Create<string, object>("data", buildingData)
@@ -41,13 +41,13 @@ namespace TorvaRia.Parsing
                 "");
             // The only relationship is the building, wrapped in a data object in the same way as
             // the other references.
-            IJsonDocument relationships = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument relationships = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[1]
                 {
                     Tuple.Create<string, object>("building", building)
                 },
                 "");
-            IJsonDocument data = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument data = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[3]
                 {
                     Tuple.Create<string, object>("attributes", attributes),
@@ -55,12 +55,12 @@ namespace TorvaRia.Parsing
                     Tuple.Create<string, object>("type", "converter-jobs")
                 },
                 "");
-            return ((IJsonDocument)JsonRuntime.CreateRecord(
+            return JsonRuntime.CreateRecord(
                 new Tuple<string, object>[1]
                 {
                     Tuple.Create<string, object>("data", data)
                 },
-                "")).JsonValue.ToString();
+                "").JsonValue.ToString();
         }
     }
 }

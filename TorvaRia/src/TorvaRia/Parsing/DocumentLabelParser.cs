@@ -18,7 +18,7 @@ namespace TorvaRia.Parsing
         /// </summary>
         public static string Request(string name, int labelGroupId)
         {
-            IJsonDocument root = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument root = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[1]
                 {
                     Tuple.Create<string, object>("name", name)
@@ -26,28 +26,28 @@ namespace TorvaRia.Parsing
                 "");
             // The label group id is sent as a string, so 3 becomes "3".
             string labelGroupIdText = labelGroupId.ToString();
-            IJsonDocument labelGroupData = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument labelGroupData = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[2]
                 {
                     Tuple.Create<string, object>("id", labelGroupIdText),
                     Tuple.Create<string, object>("type", "label-groups")
                 },
                 "");
-            IJsonDocument labelGroup = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument labelGroup = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[1]
                 {
                     Tuple.Create<string, object>("data", labelGroupData)
                 },
                 "");
             // The label-group relationship links the new label to its group.
-            IJsonDocument relationships = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument relationships = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[1]
                 {
                     Tuple.Create<string, object>("label-group", labelGroup)
                 },
                 "");
             // Type is listed first here; key order only affects the text layout of the JSON.
-            IJsonDocument data = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument data = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[3]
                 {
                     Tuple.Create<string, object>("type", "document-labels"),
@@ -55,12 +55,12 @@ namespace TorvaRia.Parsing
                     Tuple.Create<string, object>("relationships", relationships)
                 },
                 "");
-            return ((IJsonDocument)JsonRuntime.CreateRecord(
+            return JsonRuntime.CreateRecord(
                 new Tuple<string, object>[1]
                 {
                     Tuple.Create<string, object>("data", data)
                 },
-                "")).JsonValue.ToString();
+                "").JsonValue.ToString();
         }
 
         /// <summary>

@@ -24,20 +24,20 @@ namespace TorvaRia.Parsing
         {
             // Scale and description go out as explicit nulls, and is-deleted as false, so the body
             // always carries all five attribute keys.
-            IJsonDocument root = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument root = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[5]
                 {
                     Tuple.Create<string, object>("filesize", filelength),
                     Tuple.Create<string, object>("filename", filename),
-                    Tuple.Create<string, object>("scale", (object)null),
-                    Tuple.Create<string, object>("description", (object)null),
+                    Tuple.Create<string, object>("scale", null),
+                    Tuple.Create<string, object>("description", null),
                     Tuple.Create<string, object>("is-deleted", false)
                 },
                 "");
 
             // The upload ticket id is passed as a Guid object, while the folder and label ids
             // below are turned into strings first.
-            IJsonDocument uploadTicketData = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument uploadTicketData = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[2]
                 {
                     Tuple.Create<string, object>("type", "upload-tickets"),
@@ -45,7 +45,7 @@ namespace TorvaRia.Parsing
                 },
                 "");
 
-            IJsonDocument uploadTicket = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument uploadTicket = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[1]
                 {
                     Tuple.Create<string, object>("data", uploadTicketData)
@@ -54,7 +54,7 @@ namespace TorvaRia.Parsing
 
             // The folder id goes out as a JSON string, so 42 becomes "42", not the number 42.
             string folderIdText = folderId.ToString();
-            IJsonDocument folderData = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument folderData = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[2]
                 {
                     Tuple.Create<string, object>("type", "folders"),
@@ -62,7 +62,7 @@ namespace TorvaRia.Parsing
                 },
                 "");
 
-            IJsonDocument parent = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument parent = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[1]
                 {
                     Tuple.Create<string, object>("data", folderData)
@@ -80,14 +80,14 @@ namespace TorvaRia.Parsing
                 labelData[index] = DocumentLabelConverter.ToDocumentLabel(labelIdArray[index]);
             }
 
-            IJsonDocument labels = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument labels = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[1]
                 {
                     Tuple.Create<string, object>("data", labelData)
                 },
                 "");
 
-            IJsonDocument relationships = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument relationships = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[3]
                 {
                     Tuple.Create<string, object>("upload-ticket", uploadTicket),
@@ -98,7 +98,7 @@ namespace TorvaRia.Parsing
 
             // The resource type is documents, and the attributes and relationships built above sit
             // under data.
-            IJsonDocument data = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument data = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[3]
                 {
                     Tuple.Create<string, object>("attributes", root),
@@ -108,12 +108,12 @@ namespace TorvaRia.Parsing
                 "");
 
             // The whole body is wrapped in one top-level data object and written out as JSON text.
-            return ((IJsonDocument)JsonRuntime.CreateRecord(
+            return JsonRuntime.CreateRecord(
                 new Tuple<string, object>[1]
                 {
                     Tuple.Create<string, object>("data", data)
                 },
-                "")).JsonValue.ToString();
+                "").JsonValue.ToString();
         }
 
         /// <summary>

@@ -18,19 +18,19 @@ namespace TorvaRia.Parsing
         /// </summary>
         public static string Request(int buildingId, int documentId)
         {
-            IJsonDocument root = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument root = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[2]
                 {
                     Tuple.Create<string, object>("id", $"{buildingId}-{documentId}"),
                     Tuple.Create<string, object>("type", "ifc-files")
                 },
                 "");
-            return ((IJsonDocument)JsonRuntime.CreateRecord(
+            return JsonRuntime.CreateRecord(
                 new Tuple<string, object>[1]
                 {
                     Tuple.Create<string, object>("data", root)
                 },
-                "")).JsonValue.ToString();
+                "").JsonValue.ToString();
         }
 
         /// <summary>

@@ -19,25 +19,25 @@ namespace TorvaRia.Parsing
         /// </summary>
         public static string Request(string name)
         {
-            IJsonDocument attributes = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument attributes = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[1]
                 {
                     Tuple.Create<string, object>("name", name)
                 },
                 "");
-            IJsonDocument data = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument data = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[2]
                 {
                     Tuple.Create<string, object>("type", "label-groups"),
                     Tuple.Create<string, object>("attributes", attributes)
                 },
                 "");
-            return ((IJsonDocument)JsonRuntime.CreateRecord(
+            return JsonRuntime.CreateRecord(
                 new Tuple<string, object>[1]
                 {
                     Tuple.Create<string, object>("data", data)
                 },
-                "")).JsonValue.ToString();
+                "").JsonValue.ToString();
         }
 
         /// <summary>

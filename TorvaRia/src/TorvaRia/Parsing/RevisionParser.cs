@@ -20,24 +20,24 @@ namespace TorvaRia.Parsing
         {
             // Description and name are sent as explicit nulls, so a revision carries only the file
             // size and the deleted flag.
-            IJsonDocument root = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument root = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[4]
                 {
                     Tuple.Create<string, object>("filesize", filesize),
-                    Tuple.Create<string, object>("description", (object)null),
-                    Tuple.Create<string, object>("name", (object)null),
-                    Tuple.Create<string, object>("is-deleted", (object)false)
+                    Tuple.Create<string, object>("description", null),
+                    Tuple.Create<string, object>("name", null),
+                    Tuple.Create<string, object>("is-deleted", false)
                 },
                 "");
             // The ticket id keeps its Guid form here, as it does in the document request.
-            IJsonDocument uploadTicketData = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument uploadTicketData = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[2]
                 {
                     Tuple.Create<string, object>("type", "upload-tickets"),
                     Tuple.Create<string, object>("id", uploadTicketId)
                 },
                 "");
-            IJsonDocument uploadTicket = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument uploadTicket = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[1]
                 {
                     Tuple.Create<string, object>("data", uploadTicketData)
@@ -45,21 +45,21 @@ namespace TorvaRia.Parsing
                 "");
             // The document id is sent as a string, so 7 becomes "7".
             string documentIdText = documentId.ToString();
-            IJsonDocument documentData = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument documentData = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[2]
                 {
                     Tuple.Create<string, object>("type", "documents"),
                     Tuple.Create<string, object>("id", documentIdText)
                 },
                 "");
-            IJsonDocument document = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument document = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[1]
                 {
                     Tuple.Create<string, object>("data", documentData)
                 },
                 "");
             // A revision relates to its document, not to a folder or labels.
-            IJsonDocument relationships = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument relationships = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[2]
                 {
                     Tuple.Create<string, object>("upload-ticket", uploadTicket),
@@ -68,7 +68,7 @@ namespace TorvaRia.Parsing
                 "");
             // The resource type is document-revisions, and the body is wrapped in top-level data
             // like the other requests.
-            IJsonDocument data = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument data = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[3]
                 {
                     Tuple.Create<string, object>("attributes", root),
@@ -76,12 +76,12 @@ namespace TorvaRia.Parsing
                     Tuple.Create<string, object>("type", "document-revisions")
                 },
                 "");
-            return ((IJsonDocument)JsonRuntime.CreateRecord(
+            return JsonRuntime.CreateRecord(
                 new Tuple<string, object>[1]
                 {
                     Tuple.Create<string, object>("data", data)
                 },
-                "")).JsonValue.ToString();
+                "").JsonValue.ToString();
         }
 
         /// <summary>

@@ -17,26 +17,26 @@ namespace TorvaRia.Parsing
         /// </summary>
         public static string Request(string name, int filesize)
         {
-            IJsonDocument attributes = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument attributes = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[2]
                 {
                     Tuple.Create<string, object>("name", name),
                     Tuple.Create<string, object>("filesize", filesize)
                 },
                 "");
-            IJsonDocument data = (IJsonDocument)JsonRuntime.CreateRecord(
+            IJsonDocument data = JsonRuntime.CreateRecord(
                 new Tuple<string, object>[2]
                 {
                     Tuple.Create<string, object>("type", "upload-tickets"),
                     Tuple.Create<string, object>("attributes", attributes)
                 },
                 "");
-            return ((IJsonDocument)JsonRuntime.CreateRecord(
+            return JsonRuntime.CreateRecord(
                 new Tuple<string, object>[1]
                 {
                     Tuple.Create<string, object>("data", data)
                 },
-                "")).JsonValue.ToString();
+                "").JsonValue.ToString();
         }
 
         /// <summary>

@@ -1,9 +1,6 @@
 using System;
 using System.Diagnostics;
-using System.Runtime.CompilerServices;
-using System.Runtime.Versioning;
 using Microsoft.FSharp.Core;
-using FSharp.Data;
 using FSharp.Data.Runtime;
 using FSharp.Data.Runtime.BaseTypes;
 using TorvaRia.Domain;

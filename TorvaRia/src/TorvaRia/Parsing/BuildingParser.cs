@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.CompilerServices;
-using Microsoft.FSharp.Core;
 using FSharp.Data.Runtime;
 using FSharp.Data.Runtime.BaseTypes;
 using TorvaRia.Domain;
@@ -9,8 +7,6 @@ using JsonConverters;
 
 namespace TorvaRia.Parsing
 {
-    [Serializable]
-    [CompilationMapping(SourceConstructFlags.ObjectType)]
     public class BuildingParser
     {
         /// <summary>

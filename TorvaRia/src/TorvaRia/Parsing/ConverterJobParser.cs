@@ -1,14 +1,9 @@
 using System;
-using System.Runtime.CompilerServices;
-using System.Runtime.Versioning;
-using Microsoft.FSharp.Core;
 using FSharp.Data.Runtime;
 using FSharp.Data.Runtime.BaseTypes;
 
 namespace TorvaRia.Parsing
 {
-    [Serializable]
-    [CompilationMapping(SourceConstructFlags.ObjectType)]
     public class ConverterJobParser
     {
         /// <summary>

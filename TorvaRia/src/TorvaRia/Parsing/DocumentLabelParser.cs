@@ -1,7 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
-using System.Runtime.Versioning;
-using Microsoft.FSharp.Core;
 using System.IO;
 using TorvaRia.Domain;
 using FSharp.Data.Runtime;
@@ -9,8 +6,6 @@ using FSharp.Data.Runtime.BaseTypes;
 
 namespace TorvaRia.Parsing
 {
-    [Serializable]
-    [CompilationMapping(SourceConstructFlags.ObjectType)]
     public class DocumentLabelParser
     {
         /// <summary>

@@ -1,9 +1,5 @@
 using System;
-using System.Runtime.CompilerServices;
-using System.Runtime.InteropServices;
-using System.Runtime.Versioning;
 using Microsoft.FSharp.Collections;
-using Microsoft.FSharp.Core;
 using System.IO;
 using FSharp.Data.Runtime;
 using FSharp.Data.Runtime.BaseTypes;
@@ -12,8 +8,6 @@ using JsonConverters;
 
 namespace TorvaRia.Parsing
 {
-    [Serializable]
-    [CompilationMapping(SourceConstructFlags.ObjectType)]
     public class DocumentParser
     {
         /// <summary>

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
-using System.Runtime.CompilerServices;
 using Microsoft.FSharp.Collections;
-using Microsoft.FSharp.Core;
 using FSharp.Data.Runtime;
 using FSharp.Data.Runtime.BaseTypes;
 using TorvaRia.Domain;
@@ -10,8 +8,6 @@ using JsonConverters;
 
 namespace TorvaRia.Parsing
 {
-    [Serializable]
-    [CompilationMapping(SourceConstructFlags.ObjectType)]
     public class LabelGroupParser
     {
         /// <summary>

@@ -1,16 +1,10 @@
 using System;
-using System.Runtime.CompilerServices;
-using System.Runtime.InteropServices;
-using System.Runtime.Versioning;
-using Microsoft.FSharp.Core;
 using System.IO;
 using FSharp.Data.Runtime;
 using FSharp.Data.Runtime.BaseTypes;
 
 namespace TorvaRia.Parsing
 {
-    [Serializable]
-    [CompilationMapping(SourceConstructFlags.ObjectType)]
     public class RevisionParser
     {
         /// <summary>

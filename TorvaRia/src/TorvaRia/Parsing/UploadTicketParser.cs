@@ -1,15 +1,11 @@
 using System;
 using System.IO;
-using System.Runtime.CompilerServices;
-using Microsoft.FSharp.Core;
 using FSharp.Data.Runtime;
 using FSharp.Data.Runtime.BaseTypes;
 using TorvaRia.Domain;
 
 namespace TorvaRia.Parsing
 {
-    [Serializable]
-    [CompilationMapping(SourceConstructFlags.ObjectType)]
     public class UploadTicketParser
     {
         /// <summary>

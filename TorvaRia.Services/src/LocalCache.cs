@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using SimpleJson = RestSharp;
+using RestSharp;
 using System.IO;
 
 namespace TorvaRia.Services
@@ -37,7 +37,7 @@ namespace TorvaRia.Services
 
             try
             {
-                return SimpleJson.SimpleJson.DeserializeObject<LocalCacheInfo>(File.ReadAllText(_path));
+                return SimpleJson.DeserializeObject<LocalCacheInfo>(File.ReadAllText(_path));
 
             }
             catch (Exception)
@@ -68,7 +68,7 @@ namespace TorvaRia.Services
                 if (info.ViewPlanSets == null)
                     info.ViewPlanSets = new List<ViewPlanSet>();
 
-                File.WriteAllText(_path, SimpleJson.SimpleJson.SerializeObject(info));
+                File.WriteAllText(_path, SimpleJson.SerializeObject(info));
                 return info;
             }
             catch (Exception)

@@ -233,13 +233,13 @@ namespace TorvaRia.Services
             var path = "converter-jobs";
             var payload = ConverterJobParser.Request(layer, buildingId);
 
-            var layer2 = await Post(path, payload, x =>
+            var scheduled = await Post(path, payload, x =>
             {
                 // The response body is ignored; success only means no exception was thrown.
                 return true;
             });
 
-            return layer2;
+            return scheduled;
         }
 
         /// <summary>
@@ -267,12 +267,12 @@ namespace TorvaRia.Services
                 Convert.ToInt32(new FileInfo(path).Length),
                 uploadTicketId,
                 existingDocument.Id);
-            var docId = await Post("document-revisions", payload, x =>
+            var revisionId = await Post("document-revisions", payload, x =>
             {
                 return RevisionParser.Response(x);
             });
 
-            return docId;
+            return revisionId;
         }
 
         FSharpList<int> ToFSharpList(IList<int> list)

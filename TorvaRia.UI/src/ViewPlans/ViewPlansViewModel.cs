@@ -103,11 +103,11 @@ namespace TorvaRia.UI.ViewPlans
             this.Notify(() => this.ViewPlanSetDeleteForeground);
         }
 
-        private void View_SetChanged(ViewPlanSet obj)
+        private void View_SetChanged(ViewPlanSet set)
         {
             // Matches set ids against the plans loaded at startup, so ids of views no longer in
             // the model are dropped silently.
-            var filteredViewPlans = ViewPlans.Where(x=> obj.ViewPlanIds.Contains(x.ViewPlan.ElementId)).ToList();
+            var filteredViewPlans = ViewPlans.Where(x=> set.ViewPlanIds.Contains(x.ViewPlan.ElementId)).ToList();
             // Builds new row objects instead of reusing the list rows, so row state is not shared
             // between the two lists.
             SelectedViewPlans = filteredViewPlans.Select(x =>
@@ -172,11 +172,11 @@ namespace TorvaRia.UI.ViewPlans
             }
         }
 
-        private void View_Deselect(Revit.Common.ViewPlanInfo obj)
+        private void View_Deselect(Revit.Common.ViewPlanInfo viewPlan)
         {
             // Each change replaces the whole list instead of editing it, so bindings see a new
             // reference after Notify.
-            SelectedViewPlans = SelectedViewPlans.Where(x => x.ViewPlan != obj).ToList();
+            SelectedViewPlans = SelectedViewPlans.Where(x => x.ViewPlan != viewPlan).ToList();
             // The upload control receives a fresh copy of the selection after every change.
             this.Upload.ViewPlans = SelectedViewPlans.Select(x => x.ViewPlan).ToList();
             this.Notify(() => this.SelectedViewPlans);
@@ -184,13 +184,13 @@ namespace TorvaRia.UI.ViewPlans
             this.Notify(() => this.ViewPlanSetDeleteForeground);
         }
 
-        private void View_Select(Revit.Common.ViewPlanInfo obj)
+        private void View_Select(Revit.Common.ViewPlanInfo viewPlan)
         {
             // Duplicates are rejected by reference to the plan object, so the same plan is never
             // queued twice.
-            if (SelectedViewPlans.Any(x => x.ViewPlan == obj))
+            if (SelectedViewPlans.Any(x => x.ViewPlan == viewPlan))
                 return;
-            SelectedViewPlans = SelectedViewPlans.Concat(new List<ViewPlanRowViewModel> { new ViewPlanRowViewModel(obj) }).ToList();
+            SelectedViewPlans = SelectedViewPlans.Concat(new List<ViewPlanRowViewModel> { new ViewPlanRowViewModel(viewPlan) }).ToList();
             this.Upload.ViewPlans = SelectedViewPlans.Select(x => x.ViewPlan).ToList();
             this.Notify(() => this.SelectedViewPlans);
             this.Notify(() => this.ViewPlanSetCreateForeground);

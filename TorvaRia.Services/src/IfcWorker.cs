@@ -1,5 +1,4 @@
 using TorvaRia.Domain;
-using TorvaRia.Parsing;
 using TorvaRia.Revit.Common;
 using System;
 using System.Threading.Tasks;

@@ -1,9 +1,7 @@
-using Microsoft.FSharp.Core;
 using PdfSharp.Drawing;
 using PdfSharp.Pdf;
 using TorvaRia.Domain;
 using TorvaRia.Revit.Common;
-using TorvaRia.Services;
 using System;
 using System.IO;
 using System.Linq;

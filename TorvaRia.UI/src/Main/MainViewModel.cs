@@ -1,5 +1,4 @@
 using System;
-using System.Security.AccessControl;
 using TorvaRia.UI.ViewPlans;
 using TorvaRia.Revit.Common;
 using TorvaRia.Services;

@@ -1,5 +1,4 @@
 using System;
-using System.Security.AccessControl;
 using TorvaRia.Domain;
 
 namespace TorvaRia.UI.Projects

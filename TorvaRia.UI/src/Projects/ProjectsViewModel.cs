@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Security.AccessControl;
 using TorvaRia.Domain;
 using TorvaRia.Services;
 using TorvaRia.UI.Upload;

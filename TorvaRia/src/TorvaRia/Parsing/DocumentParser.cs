@@ -118,7 +118,7 @@ namespace TorvaRia.Parsing
             IJsonDocument root = JsonDocument.Create(new StringReader(json));
             return JsonRuntime.ConvertArray(
                 JsonRuntime.GetPropertyPacked(root, "data"),
-                new Func<IJsonDocument, Document>(new DocumentLabelConverter.DocumentReader().Invoke));
+                new DocumentLabelConverter.DocumentReader().Invoke);
         }
 
         /// <summary>

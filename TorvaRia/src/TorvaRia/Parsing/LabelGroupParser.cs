@@ -50,7 +50,7 @@ namespace TorvaRia.Parsing
         public static LabelGroup[] ParseAll(string json)
         {
             IJsonDocument root = JsonDocument.Create(new StringReader(json));
-            return JsonRuntime.ConvertArray(JsonRuntime.GetPropertyPacked(root, "data"), new Func<IJsonDocument, LabelGroup>(Read));
+            return JsonRuntime.ConvertArray(JsonRuntime.GetPropertyPacked(root, "data"), Read);
         }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace TorvaRia.Parsing
                 property.JsonOpt);
             IJsonDocument[] labels = JsonRuntime.ConvertArray(
                 JsonRuntime.GetPropertyPacked(JsonRuntime.GetPropertyPacked(JsonRuntime.GetPropertyPacked(x, "relationships"), "labels"), "data"),
-                new Func<IJsonDocument, IJsonDocument>(y => y));
+                y => y);
             return new LabelGroup(id, name, SeqModule.Map(new DocumentLabelConverter.IdReader(), labels));
         }
     }

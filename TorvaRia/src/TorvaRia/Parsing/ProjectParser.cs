@@ -17,7 +17,7 @@ namespace TorvaRia.Parsing
             IJsonDocument root = JsonDocument.Create(new StringReader(json));
             return JsonRuntime.ConvertArray(
                 JsonRuntime.GetPropertyPacked(root, "data"),
-                new Func<IJsonDocument, Project>(new DocumentLabelConverter.ProjectReader().Invoke));
+                new DocumentLabelConverter.ProjectReader().Invoke);
         }
     }
 }
